@@ -100,26 +100,14 @@ namespace Chrome_Beta_x86_Launcher.Tests
         // Presses Return in the window captioned "Chrome Launcher" once it appears.
         private static void PressReturn()
         {
-            string[] windows = Xdotool("search --sync --name \"Chrome Launcher\"").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
-            Assert.NotEmpty(windows);
-            string window = windows[windows.Length - 1];
-            Xdotool("windowfocus " + window);
-            Xdotool("key --window " + window + " Return");
-        }
-
-        private static string Xdotool(string arguments)
-        {
-            ProcessStartInfo info = new ProcessStartInfo("xdotool", arguments);
-            info.UseShellExecute = false;
-            info.RedirectStandardOutput = true;
-            using (Process xdotool = Process.Start(info))
+            using (Process xdotool = Process.Start("xdotool", "search --sync --name \"Chrome Launcher\" windowfocus key --window %1 Return"))
             {
-                Task<string> printed = xdotool.StandardOutput.ReadToEndAsync();
-                if (!xdotool.WaitForExit(60000))
+                bool pressed = xdotool.WaitForExit(60000) && xdotool.ExitCode == 0;
+                if (!xdotool.HasExited)
                 {
                     xdotool.Kill();
                 }
-                return printed.Result;
+                Assert.True(pressed, "no window captioned \"Chrome Launcher\" appeared");
             }
         }
     }

@@ -51,7 +51,7 @@ namespace Chrome_Beta_x86_Launcher
                             options.Append(" "+parameter[0] + "=" + "\"" + parameter[1] + "\"");
                         }
                     }
-                    else if (arguments[i].Contains(".pdf"))
+                    else if (arguments[i].Contains(".pdf") || arguments[i].Contains(" "))
                     {
                         options.Append(" " + "\"" + arguments[i] + "\"");
                     }

@@ -12,8 +12,8 @@ namespace Chrome_Beta_x86_Launcher.Tests
     /// </summary>
     public class LauncherTests : IDisposable
     {
-        private const string Arguments = "--incognito \"http://example.org/?a=1&b=2\" --lang=de \"my file.pdf\" LinkID=5";
-        private static readonly string[] Forwarded = { "--incognito", "http://example.org/?a=1&b=2", "--lang=de", "my file.pdf", "LinkID=5" };
+        private const string Arguments = "--incognito \"http://example.org/?a=1&b=2\" --lang=de \"my file.pdf\" LinkID=5 \"my page.html\"";
+        private static readonly string[] Forwarded = { "--incognito", "http://example.org/?a=1&b=2", "--lang=de", "my file.pdf", "LinkID=5", "my page.html" };
         private readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         private Process launcher;
         private Task<string> output;

@@ -75,9 +75,10 @@ namespace Chrome_Beta_x86_Launcher
                         string[] path = pathConfiguration.Split(new char[] { '=' }, 2);
                         // Splits at the first '=' only, so the text before it must be exactly
                         // "--user-data-dir"; any option saved ahead of it in Profile.txt becomes
-                        // part of that key. Remove(0, 1) drops one leading character, e.g.
-                        // "=.\Profile" becomes "<launcher dir>\Profile". The opening quote is
-                        // never closed here.
+                        // part of that key. Remove(0, 1) drops the value's opening quote, as
+                        // Profile.txt and the forwarded key="value" arguments write it, and the
+                        // quote goes back in front of the launcher's folder: "Profile" becomes
+                        // "<launcher dir>\Profile", closed by the value's own closing quote.
                         string fullPath = path[0] + "=" + "\"" + currentDirectory + "\\" + path[1].Remove(0, 1);
                         Process.Start(currentDirectory + "\\Chrome Beta x86\\Chrome.exe", fullPath);
                     }
